@@ -65,12 +65,12 @@ public static class Program
 		return Made;
 	}
 
-	public static void Splash ()
+	static void Splash ()
 	{
 		New ("Splash", 0, 0).AddComponent<NextScene> ();
 	}
 
-	public static void Title ()
+	static void Title ()
 	{
 		New ("Start", 0, 0).AddComponent<BeginGame> ();
 		New ("Title", 0, 0).AddComponent<Shake> ().Magnitude = 0.1f;
@@ -105,16 +105,16 @@ public static class Program
 		return New (name, 0, 0).AddComponent<AudioSource> ();
 	}
 
-	public static void Game ()
+	static void Game ()
 	{
-		Planet ("Home", 0, 0, 10);
-		Planet ("Moon", 30, 10, 4);
-		Planet ("Red", -35, 5, 6);
+		Planet ("Home", 0, 0, 10).GetComponent<DensitySim> ().Density = 10;
+		Planet ("Moon", 45, 20, 4);
+		Planet ("Red", -45, 10, 6);
 
 		var Ship = New ("Player", 0, 5.5f, 1, "player");
 		Ship.AddComponent<CircleCollider2D> ();
 		Ship.AddComponent<Rigidbody2D> ();
-		Ship.AddComponent<DensitySim> ();
+		Ship.AddComponent<DensitySim> ().Density = 1.5f;
 		Ship.AddComponent<Attraktor> ();
 		var Player = Ship.AddComponent<Player> ();
 		var Thruster = Ship.AddComponent<Thruster> ();
@@ -128,7 +128,7 @@ public static class Program
 			Pickup ("Blue", 5.5f * Mathf.Sin (i * 0.2f), 5.5f * Mathf.Cos (i * 0.2f));
 		}
 
-		var Dragon = New ("Dragon", 3 * 20, 20 * 20, 10);
+		var Dragon = New ("Dragon", 3 * 10, 20 * 10, 20);
 		Dragon.AddComponent<CircleCollider2D> ().isTrigger = true;
 		Dragon.AddComponent<EndGame> ();
 
@@ -156,20 +156,20 @@ public static class Program
 		Ui.BoostNotifier = Ui.gameObject.AddComponent<Text> ();
 		Ui.Hint = Ui.gameObject.AddComponent<Text> ();
 
-		New ("Well", 0, 20).AddComponent<GravityAttraktor> ();
+		New ("Well", -10, 15).AddComponent<GravityAttraktor> ();
 
-		var Prefabs = new[] { Planet ("Planet", 0, 0, 5), New ("Rock", 0, 0), New ("Crate", 0, 0), Pickup ("Pickup", 0, 0) };
-		Prefabs[0].AddComponent<RandomHeading> ().MaxVelocity = 5;
+		var Prefabs = new[] { Planet ("Planet", 0, 0, 2), New ("Rock", 0, 0), New ("Crate", 0, 0), Pickup ("Pickup", 0, 0) };
+		Prefabs[0].AddComponent<RandomHeading> ().MaxVelocity = 2;
 		Prefabs[1].AddComponent<PolygonCollider2D> ().points = new[] { new Vector2 (-1, -1), new Vector2 (2, 0), new Vector2 (0, 2) };
 		Prefabs[1].AddComponent<Rigidbody2D> ();
 		Prefabs[1].AddComponent<DensitySim> ();
-		Prefabs[1].AddComponent<RandomHeading> ().MaxVelocity = 5;
+		Prefabs[1].AddComponent<RandomHeading> ().MaxVelocity = 2;
 		Prefabs[2].AddComponent<BoxCollider2D> ();
 		Prefabs[2].AddComponent<Rigidbody2D> ();
 		Prefabs[2].AddComponent<DensitySim> ();
 		var Spawner = New ("Spawner", 0, 0).AddComponent<GridJunkSpawner> ();
 		Spawner.Player = Player;
-		Spawner.GridSize = 20;
+		Spawner.GridSize = 10;
 		foreach (var Prefab in Prefabs)
 		{
 			Prefab.SetActive (false);
@@ -177,10 +177,10 @@ public static class Program
 		}
 	}
 
-	public static void Ending ()
+	static void Ending ()
 	{
 		var Dragon = New ("Dragon", 0, 0, 10);
-		Dragon.AddComponent<Rigidbody2D> ();
+		Dragon.AddComponent<Rigidbody2D> ().mass = 100;
 		Dragon.AddComponent<Smack> ();
 		var Camera = New ("Camera", 0, 0);
 		Camera.transform.position = new Vector3 (0, 0, -10);

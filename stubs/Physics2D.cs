@@ -177,7 +177,10 @@ namespace UnityEngine
 
 		static IEnumerable<Collider2D> OnLayers (int layerMask) => Object.FindObjectsOfType<Collider2D> ().Where (c => (layerMask >> c.gameObject.layer & 1) != 0);
 
-		static bool Near (Collider2D c, Vector2 point, float radius) => (c.Closest (point) - point).magnitude <= radius;
+		/// <summary>
+		/// Within the radius, give or take a contact slop that keeps resting bodies touching.
+		/// </summary>
+		static bool Near (Collider2D c, Vector2 point, float radius) => (c.Closest (point) - point).magnitude <= radius + 0.05f;
 
 		/// <summary>
 		/// A circle touches what lies within its radius; two boxes touch where they overlap.
@@ -243,10 +246,10 @@ namespace UnityEngine
 						a.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { relativeVelocity = Closing * -1 });
 						b.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { relativeVelocity = Closing });
 					}
-					if (BodyA != null && BodyB != null)
+					var Line = (b.Center - a.Center).normalized;
+					var Depth = a.Extent (Line) + b.Extent (Line) - (b.Center - a.Center).magnitude;
+					if (BodyA != null && BodyB != null && Depth > 0)
 					{
-						var Line = (b.Center - a.Center).normalized;
-						var Depth = Mathf.Max (0, a.Extent (Line) + b.Extent (Line) - (b.Center - a.Center).magnitude);
 						var ShareA = BodyB.mass / (BodyA.mass + BodyB.mass);
 						var Speed = Mathf.Max (0, Vector2.Dot (Closing, Line));
 						a.transform.position -= (Vector3) (Line * Depth * ShareA);
