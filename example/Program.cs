@@ -1,6 +1,5 @@
-// The example: it does the engine's part for the scripts of src/ on the stand-in in stubs/. Each scene is
-// built in code, its objects named and their fields set as a scene file would set them; each line of
-// standard input is a step, naming what is held ("Jump", "Mouse0", "Horizontal=-1"), "*N" holding it for N frames.
+// The example: the engine's part for the scripts of src/ on the stand-in in stubs/. Each scene is built in
+// code as its scene file would set it; each line of standard input is a step (see the README).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
