@@ -246,8 +246,9 @@ namespace UnityEngine
 						a.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { relativeVelocity = Closing * -1 });
 						b.gameObject.SendMessage ("OnCollisionEnter2D", new Collision2D { relativeVelocity = Closing });
 					}
-					var Line = (b.Center - a.Center).normalized;
-					var Depth = a.Extent (Line) + b.Extent (Line) - (b.Center - a.Center).magnitude;
+					var Gap = b.Center - a.Center;
+					var Line = Gap.normalized;
+					var Depth = a.Extent (Line) + b.Extent (Line) - Gap.magnitude;
 					if (BodyA != null && BodyB != null && Depth > 0)
 					{
 						var ShareA = BodyB.mass / (BodyA.mass + BodyB.mass);

@@ -54,7 +54,11 @@ public class JobTests
 		return Made.AddComponent<Rigidbody2D> ();
 	}
 
-	static Vector2[] Tiles () => Object.FindObjectsOfType<Collider2D> ().Where (c => c.gameObject.name.EndsWith ("(Clone)")).Select (c => (Vector2) c.transform.position).ToArray ();
+	/// <summary>
+	/// The spawned tiles' positions, rounded and in order.
+	/// </summary>
+	static (int, int)[] Tiles () => Object.FindObjectsOfType<Collider2D> ().Where (c => c.gameObject.name.EndsWith ("(Clone)"))
+		.Select (c => (Mathf.RoundToInt (c.transform.position.x), Mathf.RoundToInt (c.transform.position.y))).OrderBy (t => t).ToArray ();
 
 	[Fact]
 	public void SplashSkipsOn ()
@@ -224,8 +228,7 @@ public class JobTests
 	{
 		Game ().transform.position = new Vector3 (40, 5, 0);
 		Run (1);
-		var Cells = Tiles ().Select (t => (Mathf.RoundToInt (t.x), Mathf.RoundToInt (t.y))).OrderBy (c => c);
-		Assert.Equal (new[] { 30, 40, 50 }.SelectMany (x => new[] { (x, 0), (x, 10), (x, 20) }), Cells);
+		Assert.Equal (new[] { 30, 40, 50 }.SelectMany (x => new[] { (x, 0), (x, 10), (x, 20) }), Tiles ());
 		Run (1);
 		Assert.Equal (9, Tiles ().Length);
 	}
@@ -377,7 +380,7 @@ public class JobTests
 	{
 		Game ().transform.position = new Vector3 (20, 190, 0);
 		Run (1);
-		Assert.Equal (new[] { (10, 180), (10, 190), (10, 200), (20, 180), (30, 180) }, Tiles ().Select (t => (Mathf.RoundToInt (t.x), Mathf.RoundToInt (t.y))).OrderBy (c => c));
+		Assert.Equal (new[] { (10, 180), (10, 190), (10, 200), (20, 180), (30, 180) }, Tiles ());
 		foreach (var Weights in new[] { new[] { 0, 0, 1, 0 }, new[] { 0, 0, 0, 0 } })
 		{
 			var Player = Game ();
