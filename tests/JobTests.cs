@@ -86,6 +86,8 @@ public class JobTests
 		Blues[0].transform.position = Player.transform.position;
 		Blues[1].transform.position = new Vector3 (0, -5.2f, 0);
 		Run (1);
+		// The engine may run another physics step before it drops the pickup.
+		Blues[0].gameObject.SendMessage ("OnTriggerStay2D", Player.collider2D);
 		Assert.Equal (1, Player.Collected);
 		Assert.False (Blues[0].gameObject.activeSelf);
 		Assert.True (Blues[1].gameObject.activeSelf);
