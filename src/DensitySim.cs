@@ -12,13 +12,13 @@ public class DensitySim : MonoBehaviour
 		var Col = GetComponent <Collider2D> ();
 		if (Col != null)
 		{
-			float Area = 0;
+			float Mass = 0;
 
 			if (Col is CircleCollider2D)
 			{
 				// Ellipse area pi*w*h/4 from the world bounds; a 2x2 circle with Density 5 gives
 				// 5*pi.
-				Area = Density * Mathf.PI * Col.bounds.size.x * Col.bounds.size.y / 4;
+				Mass = Density * Mathf.PI * Col.bounds.size.x * Col.bounds.size.y / 4;
 			}
 			else if (Col is PolygonCollider2D)
 			{
@@ -38,24 +38,24 @@ public class DensitySim : MonoBehaviour
 				// to the first point.
 				for (int i = 0; i < Points.Length; i++)
 				{
-					area += ((Points[j].x + Points[i].x)) * (Points[j].y - Points[i].y);
+					area += (Points[j].x + Points[i].x) * (Points[j].y - Points[i].y);
 					j = i;
 				}
 				area /= 2;
 				// Abs makes the result the same for either winding order.
-				Area = Mathf.Abs(area) * Density;
+				Mass = Mathf.Abs(area) * Density;
 			}
 			else
 			{
 				// Other shapes use their bounding box, which can overstate area for rotated
 				// shapes.
-				Area = Col.bounds.size.x * Col.bounds.size.y * Density;
+				Mass = Col.bounds.size.x * Col.bounds.size.y * Density;
 			}
 
 			var RigidBody = Col.attachedRigidbody;
 			if (RigidBody != null)
 			{
-				RigidBody.mass = Area;
+				RigidBody.mass = Mass;
 			}
 		}
 	}
