@@ -31,7 +31,7 @@ public class GravityAttraktor : MonoBehaviour
 		
 		Collided.Clear ();
 
-		int Cols = Physics2D.OverlapCircleNonAlloc ((Vector2)this.transform.position, 25, Results, MyMask);
+		int Cols = Physics2D.OverlapCircleNonAlloc (this.transform.position, 25, Results, MyMask);
 
 		for (int i = 0; i < Cols; i++)
 		{
