@@ -29,7 +29,7 @@ public class Thruster : MonoBehaviour
 		var rigidBody = GetComponentInParent <Rigidbody2D> ();
 		if (rigidBody != null)
 		{
-			var UserJumpForce = 25f;
+			var ThrustForce = 25f;
 			var MinForwardVelocity = 10;
 			var Dir = Input.GetAxis ("Horizontal");
 			if (!Mathf.Approximately (Dir, 0))
@@ -53,7 +53,7 @@ public class Thruster : MonoBehaviour
 					// Flipping particle speed with input makes the exhaust point against the
 					// thrust.
 					Speed *= -Dir;
-					rigidBody.AddForceAtPosition (Mathf.Abs (Dir) * UserJumpForce * ForceDir, this.transform.position);
+					rigidBody.AddForceAtPosition (Mathf.Abs (Dir) * ThrustForce * ForceDir, this.transform.position);
 				}
 			}
 		}
@@ -71,8 +71,7 @@ public class Thruster : MonoBehaviour
 		if (PlayOnBeginThrust != null)
 		{
 			// Volume eases toward 0.33 or 0 over about 0.1 s, so it does not click on and off.
-			var NewVol = Mathf.SmoothDamp(PlayOnBeginThrust.volume, DidThrust ? 0.33f : 0, ref ThrustVolumeVelocity, 0.1f);
-			PlayOnBeginThrust.volume = NewVol;
+			PlayOnBeginThrust.volume = Mathf.SmoothDamp(PlayOnBeginThrust.volume, DidThrust ? 0.33f : 0, ref ThrustVolumeVelocity, 0.1f);
 		}
 
 		WasThrusting = DidThrust;
